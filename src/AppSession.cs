@@ -1,4 +1,3 @@
-using Serenity.Data;
 using System;
 using System.Collections.Generic;
 

@@ -2,7 +2,11 @@ using Serenity.Services;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Sunny.UI;
 using WebView2.DevTools.Dom;
 
 namespace Obsalin
@@ -245,6 +249,414 @@ namespace Obsalin
 			private TaskAwaiter<string> textAwaiter;
 
 			private TaskAwaiter<List<HtmlElement>> listAwaiter;
+		}
+	
+
+		private sealed partial class HandlerStateMachine
+		{
+			public int State;
+
+			public AsyncVoidMethodBuilder Builder;
+
+			public FrmClassifiedsCoZw Owner;
+
+			private Exception LastError;
+		}
+
+		private sealed class RunAsyncStateMachine : IAsyncStateMachine
+		{
+			public int State;
+
+			public AsyncVoidMethodBuilder Builder;
+
+			public FrmClassifiedsCoZw Owner;
+
+			private Exception LastError;
+
+			private TaskAwaiter awaiter;
+
+			void IAsyncStateMachine.MoveNext()
+			{
+				try
+				{
+					try
+					{
+						if (State != 0)
+						{
+							awaiter = Owner.Browser.NavigateToAsync(Owner.UrlUtama).GetAwaiter();
+							if (!awaiter.IsCompleted)
+							{
+								State = 0;
+								RunAsyncStateMachine stateMachine = this;
+								Builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+								return;
+							}
+						}
+						State = -1;
+						awaiter.GetResult();
+					}
+					catch (Exception ex)
+					{
+						LastError = ex;
+						Owner.AddLog(LastError.Message, "Error", true);
+					}
+					Owner.BtnProses.Enabled = true;
+					Owner.BtnAddList.Enabled = true;
+					Owner.BtnRefreshList.Enabled = true;
+					Owner.BtnActions.Enabled = true;
+				}
+				catch (Exception e)
+				{
+					State = -2;
+					Builder.SetException(e);
+					return;
+				}
+				State = -2;
+				Builder.SetResult();
+			}
+
+			[DebuggerHidden]
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+			}
+		}
+
+		private sealed class ScrapeRunner
+		{
+			public FrmClassifiedsCoZw Owner;
+
+			/// <summary>0 reads the listing pages first; 1 goes straight to the targets left (Continue).</summary>
+			public int Step;
+
+			public void StartScrape2()
+			{
+				ScrapeStateMachine scrapeMachine = new ScrapeStateMachine();
+				scrapeMachine.Builder2 = AsyncVoidMethodBuilder.Create();
+				scrapeMachine.Owner2 = Owner;
+				scrapeMachine.State2 = Step == 0 ? -1 : 6;
+				scrapeMachine.Builder2.Start(ref scrapeMachine);
+			}
+		}
+
+		private sealed partial class ScrapeStateMachine
+		{
+			private LeadTarget target;
+
+			// States: -1 starts; 5 reads the open listing page (0), finds (1) and follows (2-4) its next
+			// page; 6 opens the next target left (7), reads its ad (8-9) and waits (10); 20 ends the run.
+			void IAsyncStateMachine.MoveNext()
+			{
+				ScrapeStateMachine stateMachine = this;
+				AppSession session = Owner2.Session;
+				while (true)
+				{
+					try
+					{
+						switch (State2)
+						{
+							case -1:
+								Owner2.BtnProses.Enabled = true;
+								Owner2.TimerWaiting.Enabled = true;
+								goto case 5;
+							case 5:
+								listAwaiter = Owner2.GetLeadElementsAsync().GetAwaiter();
+								State2 = 0;
+								if (!listAwaiter.IsCompleted)
+								{
+									Builder2.AwaitUnsafeOnCompleted(ref listAwaiter, ref stateMachine);
+									return;
+								}
+								break;
+							case 0:
+								elements = listAwaiter.GetResult();
+								count = session.Targets.Count;
+								Owner2.AddLog($"Page {session.Page}: {elements.Count} ads, {count} targets", "Page");
+								if (session.IsStopScroll)
+									goto case 20;
+								if (elements.Count == 0 || count >= session.TargetLimit)
+									goto case 6;
+								elementAwaiter = Owner2.Driver.QuerySelectorAsync("a[rel=next]").GetAwaiter();
+								State2 = 1;
+								if (!elementAwaiter.IsCompleted)
+								{
+									Builder2.AwaitUnsafeOnCompleted(ref elementAwaiter, ref stateMachine);
+									return;
+								}
+								break;
+							case 1:
+								link = elementAwaiter.GetResult();
+								if (link == null)
+									goto case 6;
+								textAwaiter = link.GetAttributeAsync("href").GetAwaiter();
+								State2 = 2;
+								if (!textAwaiter.IsCompleted)
+								{
+									Builder2.AwaitUnsafeOnCompleted(ref textAwaiter, ref stateMachine);
+									return;
+								}
+								break;
+							case 2:
+								href = textAwaiter.GetResult();
+								awaiter = Task.Delay(Interval(session.Settings.IntervalNextPageMin, session.Settings.IntervalNextPageMax)).GetAwaiter();
+								State2 = 3;
+								if (!awaiter.IsCompleted)
+								{
+									Builder2.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+									return;
+								}
+								break;
+							case 3:
+								awaiter.GetResult();
+								session.Page++;
+								awaiter = Owner2.Browser.NavigateAndWaitAsync(href, Owner2.Browser.Cfg.DefaultTimeout * 1000).GetAwaiter();
+								State2 = 4;
+								if (!awaiter.IsCompleted)
+								{
+									Builder2.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+									return;
+								}
+								break;
+							case 4:
+								awaiter.GetResult();
+								goto case 5;
+							case 6:
+								target = session.Targets.FirstOrDefault(t => !t.IsDone);
+								if (session.IsStopScroll || target == null)
+									goto case 20;
+								if (Owner2.IsFilteredUrl(target.Url))
+								{
+									target.IsDone = true;
+									Owner2.AddLog("Passed over " + target.Url, "Filter");
+									goto case 6;
+								}
+								awaiter = Owner2.Browser.NavigateAndWaitAsync(target.Url, Owner2.Browser.Cfg.DefaultTimeout * 1000).GetAwaiter();
+								State2 = 7;
+								if (!awaiter.IsCompleted)
+								{
+									Builder2.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+									return;
+								}
+								break;
+							case 7:
+								awaiter.GetResult();
+								elementAwaiter = Owner2.Driver.QuerySelectorAsync("body").GetAwaiter();
+								State2 = 8;
+								if (!elementAwaiter.IsCompleted)
+								{
+									Builder2.AwaitUnsafeOnCompleted(ref elementAwaiter, ref stateMachine);
+									return;
+								}
+								break;
+							case 8:
+								parent = elementAwaiter.GetResult();
+								textAwaiter = parent.GetOuterHtmlAsync().GetAwaiter();
+								State2 = 9;
+								if (!textAwaiter.IsCompleted)
+								{
+									Builder2.AwaitUnsafeOnCompleted(ref textAwaiter, ref stateMachine);
+									return;
+								}
+								break;
+							case 9:
+								content = textAwaiter.GetResult();
+								var ad = Owner2.Parser.ParseDocument(content);
+								Owner2.Result.AddData(new Lead
+								{
+									ExtId = target.ExtId,
+									Title = ad.QuerySelector("h1")?.TextContent.Trim() ?? target.Title,
+									Phone = ad.QuerySelector("a.phone")?.TextContent.Trim() ?? "",
+									Location = ad.QuerySelector(".location")?.TextContent.Trim() ?? "",
+									Url = target.Url,
+									Category = session.Category,
+									Keyword = target.Keyword,
+									ToolCode = target.ToolCode,
+								});
+								target.IsDone = true;
+								Owner2.AddLog("Read " + target.Url, "Lead");
+								awaiter = Task.Delay(Interval(session.Settings.IntervalDetailMin, session.Settings.IntervalDetailMax)).GetAwaiter();
+								State2 = 10;
+								if (!awaiter.IsCompleted)
+								{
+									Builder2.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+									return;
+								}
+								break;
+							case 10:
+								awaiter.GetResult();
+								goto case 6;
+							case 20:
+								State2 = 20;
+								Owner2.SetRunning(false);
+								Owner2.AddLog(string.Format(BaseConfig<UiMessages>.Current.LeadsRead, Owner2.Result.Datas.Count), "Done", true);
+								Owner2.SaveLeads();
+								State2 = -2;
+								Builder2.SetResult();
+								return;
+						}
+					}
+					catch (Exception ex)
+					{
+						error = ex;
+						Owner2.AddLog(string.Format(BaseConfig<UiMessages>.Current.Cannot_Complete_Process, State2, error.Message), "Error", true);
+						if (State2 == 20)
+						{
+							State2 = -2;
+							Builder2.SetResult();
+							return;
+						}
+						if (target != null)
+							target.IsDone = true;
+						State2 = 6;
+					}
+				}
+			}
+
+			[DebuggerHidden]
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+			}
+		}
+
+		private sealed partial class SaveLeadsMachine
+		{
+			void IAsyncStateMachine.MoveNext()
+			{
+				SaveLeadsMachine stateMachine = this;
+				AppSession session = Owner.Session;
+				try
+				{
+					if (State == -1)
+					{
+						// A run that has ended logs the counts after this last save.
+						done = !session.IsProcessing;
+						leads = session.Results.Where(l => !l.IsSaved).ToList();
+						requests = new List<SaveRequest<Lead>>();
+						foreach (Lead lead in leads)
+						{
+							// Marked before sending, so that the next tick doesn't send it again.
+							lead.IsSaved = true;
+							if (Owner.IsIgnored(lead))
+								session.JmlIgnored++;
+							else
+								requests.Add(new SaveRequest<Lead> { Entity = lead });
+						}
+						index = 0;
+					}
+					while (true)
+					{
+						if (State == 0)
+						{
+							State = -1;
+							saveRequest = requests[index / session.ListIds.Count];
+							try
+							{
+								saveResult = leadAwaiter.GetResult();
+								if (!saveResult.Success)
+									throw new InvalidOperationException(saveResult.Message);
+								if (saveResult.Message == "updated")
+									session.JmlUpdate++;
+								else
+									session.JmlInsert++;
+							}
+							catch (Exception ex)
+							{
+								error = ex;
+								saveRequest.Entity.IsSaved = false;
+								Owner.AddLog(string.Format(BaseConfig<UiMessages>.Current.Cannot_Complete_Process, "save " + saveRequest.Entity.ExtId, error.Message), "Error", true);
+							}
+							index++;
+						}
+						if (index >= requests.Count * session.ListIds.Count)
+							break;
+						leadAwaiter = Owner.Api.SaveLeadAsync(session.ListIds[index % session.ListIds.Count], requests[index / session.ListIds.Count]).GetAwaiter();
+						State = 0;
+						if (!leadAwaiter.IsCompleted)
+						{
+							Builder.AwaitUnsafeOnCompleted(ref leadAwaiter, ref stateMachine);
+							return;
+						}
+					}
+					if (done)
+						Owner.AddLog(string.Format(BaseConfig<UiMessages>.Current.LeadsSaved, session.JmlInsert, session.JmlUpdate, session.JmlIgnored), "Saved", true);
+				}
+				catch (Exception e)
+				{
+					State = -2;
+					Builder.SetException(e);
+					return;
+				}
+				State = -2;
+				Builder.SetResult();
+			}
+		}
+
+		private sealed partial class SaveDataMachine
+		{
+			void IAsyncStateMachine.MoveNext()
+			{
+				SaveDataMachine stateMachine = this;
+				try
+				{
+					try
+					{
+						switch (State)
+						{
+							case -1:
+								stage = 1;
+								listAwaiter = Owner.Api.GetPluginSettingsAsync(ToolCode).GetAwaiter();
+								State = 0;
+								if (!listAwaiter.IsCompleted)
+								{
+									Builder.AwaitUnsafeOnCompleted(ref listAwaiter, ref stateMachine);
+									return;
+								}
+								goto case 0;
+							case 0:
+								stage = 2;
+								settingsList = listAwaiter.GetResult();
+								if (!settingsList.Success)
+									throw new InvalidOperationException(settingsList.Message);
+								setting = settingsList.Data.FirstOrDefault() ?? new Pluginsetting { ToolCode = ToolCode };
+								keyword = Owner.Session.SearchKeyword;
+								location = Owner.Session.Category;
+								title = Owner.Session.Name;
+								setting.Keyword = keyword;
+								setting.Location = location;
+								setting.Title = title;
+								if (SaveData)
+									setting.Settings = JsonConvert.SerializeObject(Owner.Session.Settings);
+								stage = 3;
+								settingAwaiter = Owner.Api.SavePluginSettingAsync(new SaveRequest<Pluginsetting> { Entity = setting }).GetAwaiter();
+								State = 1;
+								if (!settingAwaiter.IsCompleted)
+								{
+									Builder.AwaitUnsafeOnCompleted(ref settingAwaiter, ref stateMachine);
+									return;
+								}
+								goto case 1;
+							case 1:
+								State = -1;
+								RsApi<Pluginsetting> saved = settingAwaiter.GetResult();
+								if (!saved.Success)
+									throw new InvalidOperationException(saved.Message);
+								break;
+						}
+					}
+					catch (Exception ex)
+					{
+						error = ex;
+						Owner.AddLog(string.Format(BaseConfig<UiMessages>.Current.Cannot_Complete_Process, stage, error.Message), "Error", true);
+					}
+				}
+				catch (Exception e)
+				{
+					State = -2;
+					Builder.SetException(e);
+					return;
+				}
+				State = -2;
+				Builder.SetResult();
+			}
 		}
 	}
 }

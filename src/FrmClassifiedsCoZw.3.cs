@@ -97,7 +97,7 @@ namespace Obsalin
 				stepIndex = 5;
 				timerSaveSetting.Enabled = true;
 				timerSaveToDb.Enabled = true;
-				this.Session.LastUpdate = DateTime.Now;
+				this.Session.LastUpdate = DateTime.UtcNow;
 
 				SaveSession(false);
 

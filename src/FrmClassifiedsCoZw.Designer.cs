@@ -33,6 +33,8 @@ public partial class FrmClassifiedsCoZw : FrmWithCallBack
 		TabResult = new System.Windows.Forms.TabPage();
 		TabLogs = new System.Windows.Forms.TabPage();
 		TimerWaiting = new System.Windows.Forms.Timer(components);
+		timerSaveSetting = new System.Windows.Forms.Timer(components);
+		timerSaveToDb = new System.Windows.Forms.Timer(components);
 		MnActions = new UIContextMenuStrip();
 		MnClearCache = new System.Windows.Forms.ToolStripMenuItem();
 		MnTest = new System.Windows.Forms.ToolStripMenuItem();
@@ -440,6 +442,10 @@ public partial class FrmClassifiedsCoZw : FrmWithCallBack
 		TabLogs.Text = global::Module1.SERT("ସଛଓଇ", 580389748);
 		TimerWaiting.Interval = 1000;
 		TimerWaiting.Tick += new global::System.EventHandler(TimerWaiting_Tick);
+		timerSaveSetting.Interval = 60000;
+		timerSaveSetting.Tick += new global::System.EventHandler(timerSaveSetting_Tick);
+		timerSaveToDb.Interval = 10000;
+		timerSaveToDb.Tick += new global::System.EventHandler(timerSaveToDb_Tick);
 		MnActions.BackColor = global::System.Drawing.Color.FromArgb(238, 251, 250);
 		MnActions.Font = new global::System.Drawing.Font("Microsoft Sans Serif", 12f);
 		MnActions.ForeColor = global::System.Drawing.Color.FromArgb(48, 48, 48);
@@ -475,5 +481,46 @@ public partial class FrmClassifiedsCoZw : FrmWithCallBack
 		TabProcess.ResumeLayout(performLayout: false);
 		MnActions.ResumeLayout(performLayout: false);
 		ResumeLayout(performLayout: false);
+	}
+
+	private IContainer components;
+	internal UISplitContainer MainContainer;
+	internal UITabControl Tab1;
+	internal System.Windows.Forms.TabPage TabProcess;
+	internal UISymbolButton BtnRefreshList;
+	internal UISymbolButton BtnAddList;
+	internal UILabel LblSaveToList;
+	internal UIComboTreeView SaveToList;
+	internal UIButton BtnContinue;
+	internal UIComboBox Category;
+	internal UILabel LblCategory;
+	internal UIProgressIndicator Waiting;
+	internal UIButton BtnOtherOptions;
+	internal UIButton BtnActions;
+	internal UICheckBox IsDebug;
+	internal UILabel LblData;
+	internal UITextBox LimitResults;
+	internal UIButton BtnExportToExcel;
+	internal UILabel LblOptions;
+	internal UILabel LblLimitResults;
+	internal UICheckBox IsLoadImages;
+	internal UIButton BtnProses;
+	internal UIProcessBar Progres;
+	internal System.Windows.Forms.TabPage TabResult;
+	internal System.Windows.Forms.TabPage TabLogs;
+	internal System.Windows.Forms.Timer TimerWaiting;
+	internal System.Windows.Forms.Timer timerSaveSetting;
+	internal System.Windows.Forms.Timer timerSaveToDb;
+	internal UIContextMenuStrip MnActions;
+	internal System.Windows.Forms.ToolStripMenuItem MnClearCache;
+	internal System.Windows.Forms.ToolStripMenuItem MnTest;
+
+	protected override void Dispose(bool disposing)
+	{
+		if (disposing && components != null)
+		{
+			components.Dispose();
+		}
+		base.Dispose(disposing);
 	}
 }

@@ -36,7 +36,7 @@ namespace Obsalin
             }
         }
 
-        private async void btnRefreshList_Click(object sender, EventArgs e)
+        private async void BtnRefreshList_Click(object sender, EventArgs e)
         {
             await SetDataList(true);
         }

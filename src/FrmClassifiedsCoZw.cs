@@ -10,7 +10,7 @@ namespace Obsalin
 {
     public partial class FrmClassifiedsCoZw : FrmWithCallBack
     {
-        private async void FrmClassifiedsCoZw_Load(object sender, EventArgs e)
+        private async void MnClearCache_Click(object sender, EventArgs e)
         {
             if (ShowAskDialog(Sunny.UI.CT.Clear_cache, Sunny.UI.BaseConfig<UiMessages>.Current.AreYouSureClear))
             {
@@ -93,7 +93,7 @@ namespace Obsalin
                     }
                 }
 
-                Session.LastUpdate = DateTime.Now;
+                Session.LastUpdate = DateTime.UtcNow;
             }
             catch (Exception ex)
             {
