@@ -578,6 +578,12 @@ namespace Obsalin
 					}
 					if (done)
 						Owner.AddLog(string.Format(BaseConfig<UiMessages>.Current.LeadsSaved, session.JmlInsert, session.JmlUpdate, session.JmlIgnored), "Saved", true);
+					Owner.savingLeads = false;
+					if (Owner.saveLeadsAgain)
+					{
+						Owner.saveLeadsAgain = false;
+						Owner.SaveLeads();
+					}
 				}
 				catch (Exception e)
 				{

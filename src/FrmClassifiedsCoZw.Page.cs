@@ -31,6 +31,10 @@ namespace Obsalin
 
         private readonly string startText;
 
+        private bool savingLeads;
+
+        private bool saveLeadsAgain;
+
         public FrmClassifiedsCoZw(FrmMenu menu) : base(menu)
         {
             InitializeComponent();
@@ -85,8 +89,15 @@ namespace Obsalin
             machine.Builder.Start(ref machine);
         }
 
+        /// <summary>Saves the leads not saved yet; asked while a save goes on, it saves again after it.</summary>
         private void SaveLeads()
         {
+            if (savingLeads)
+            {
+                saveLeadsAgain = true;
+                return;
+            }
+            savingLeads = true;
             var machine = new SaveLeadsMachine { Builder = AsyncVoidMethodBuilder.Create(), Owner = this, State = -1 };
             machine.Builder.Start(ref machine);
         }

@@ -79,8 +79,15 @@ namespace Stubs
                 }
                 var bytes = Encoding.UTF8.GetBytes(body);
                 response.ContentType = (response.ContentType ?? "text/html") + "; charset=utf-8";
-                response.OutputStream.Write(bytes, 0, bytes.Length);
-                response.Close();
+                try
+                {
+                    response.OutputStream.Write(bytes, 0, bytes.Length);
+                    response.Close();
+                }
+                catch (IOException)
+                {
+                    // The browser stopped the page before it came.
+                }
             }
         }
 

@@ -11,6 +11,7 @@ namespace Obsalin.Tests
         internal static FrmClassifiedsCoZw Start(App app, string limit, Action<AppSettings> settings = null)
         {
             var page = app.Page;
+            On(() => page.Category.SelectedIndex = 0);
             On(() => page.Category.SelectedIndex = 4);
             Until(() => app.Address == app.Site + "cars");
             On(() =>
