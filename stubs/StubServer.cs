@@ -30,6 +30,8 @@ namespace Stubs
 
         private readonly HttpListener listener = new HttpListener();
 
+        private int visitors;
+
         public readonly List<JObject> Lists = new List<JObject> { NewList("1", "Leads"), NewList("2", "Dealers") };
 
         /// <summary>The leads saved into each list, by the list's id.</summary>
@@ -102,7 +104,8 @@ namespace Stubs
                 var body = JObject.Parse(text == "" ? "{}" : text);
                 return JsonConvert.SerializeObject(Api(request.HttpMethod, parts.Skip(1).ToArray(), request.QueryString, body));
             }
-            response.SetCookie(new Cookie("visitor", "1", "/"));
+            if (request.Cookies["visitor"] == null)
+                response.SetCookie(new Cookie("visitor", (++visitors).ToString(), "/"));
             if (parts[0] != "site")
                 return NotFound(response);
             if (parts.Length == 1)
