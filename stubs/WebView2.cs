@@ -31,8 +31,9 @@ namespace Microsoft.Web.WebView2.WinForms
             Stop();
             var token = loading.Token;
             var address = Source == null ? new Uri(url) : new Uri(Source, url);
-            var response = await http.GetAsync(address, token);
-            var html = await response.Content.ReadAsStringAsync();
+            string html;
+            using (var response = await http.GetAsync(address, token))
+                html = await response.Content.ReadAsStringAsync();
             token.ThrowIfCancellationRequested();
             Source = address;
             Html = html;
