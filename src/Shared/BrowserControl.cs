@@ -37,13 +37,12 @@ namespace Obsalin.Shared
             return Task.CompletedTask;
         }
 
-        /// <summary>Makes a new driver, after opening startUrl when one is given, and says so.</summary>
-        public async Task InitDriver(string startUrl)
+        /// <summary>Makes a new driver on the open page and says so; this browser takes no launch options.</summary>
+        public Task InitDriver(string options)
         {
-            if (!string.IsNullOrEmpty(startUrl))
-                await NavigateAndWaitAsync(startUrl, Cfg.DefaultTimeout * 1000);
             Driver = new WebView2DevToolsContext(WebView);
             DriverInitiated?.Invoke(this, EventArgs.Empty);
+            return Task.CompletedTask;
         }
 
         public Task NavigateToAsync(string url) => WebView.NavigateAsync(url);
