@@ -46,6 +46,11 @@ namespace Obsalin
 					ShowWarningDialog(Sunny.UI.BaseConfig<UiMessages>.Current.SelectListBeforeStart, false);
 					return;
 				}
+				if (LimitResults.Text != "ВСЕ" && !int.TryParse(LimitResults.Text, out _))
+				{
+					ShowWarningDialog(Sunny.UI.BaseConfig<UiMessages>.Current.LimitBeforeStart, false);
+					return;
+				}
 				stepIndex = 2;
 				BtnProses.Enabled = false;
 				stepIndex = 3;

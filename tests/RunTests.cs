@@ -48,7 +48,7 @@ namespace Obsalin.Tests
         }
 
         [Fact]
-        public void StartWithNoListTickedWarnsAndStartsNothing()
+        public void StartWithNoListOrNoLimitWarnsAndStartsNothing()
         {
             using (var app = new App())
             {
@@ -66,6 +66,22 @@ namespace Obsalin.Tests
                 Assert.Equal(new UiMessages().SelectListBeforeStart, warning);
                 Assert.False(app.Page.Session.IsProcessing);
                 Assert.Empty(app.Page.Session.Targets);
+
+                WhenDialog(dialog =>
+                {
+                    warning = dialog.Controls[0].Text;
+                    dialog.AcceptButton.PerformClick();
+                });
+                var logs = On(() => app.Page.Log.Datas.Count);
+                On(() =>
+                {
+                    app.Page.SaveToList.Nodes[0].Checked = true;
+                    app.Page.LimitResults.Text = "";
+                    app.Page.BtnProses.PerformClick();
+                });
+                Assert.Equal(new UiMessages().LimitBeforeStart, warning);
+                Assert.True(On(() => app.Page.BtnProses.Enabled && app.Page.Log.Datas.Count == logs));
+                Assert.False(app.Page.Session.IsProcessing);
             }
         }
 
