@@ -53,11 +53,12 @@ namespace Obsalin.Tests
             using (var app = new App())
             {
                 string warning = null;
-                WhenDialog(dialog =>
+                void AnswerWarning() => WhenDialog(dialog =>
                 {
                     warning = dialog.Controls[0].Text;
                     dialog.AcceptButton.PerformClick();
                 });
+                AnswerWarning();
                 On(() =>
                 {
                     app.Page.LimitResults.Text = "3";
@@ -67,11 +68,7 @@ namespace Obsalin.Tests
                 Assert.False(app.Page.Session.IsProcessing);
                 Assert.Empty(app.Page.Session.Targets);
 
-                WhenDialog(dialog =>
-                {
-                    warning = dialog.Controls[0].Text;
-                    dialog.AcceptButton.PerformClick();
-                });
+                AnswerWarning();
                 var logs = On(() => app.Page.Log.Datas.Count);
                 On(() =>
                 {
