@@ -129,7 +129,7 @@ namespace Obsalin
 
         private void OnBrowserReady(object sender, EventArgs e)
         {
-            var machine = new HandlerStateMachine { Builder = AsyncVoidMethodBuilder.Create(), Owner = this, State = -1 };
+            var machine = new OnBrowserReadyState { Builder = AsyncVoidMethodBuilder.Create(), Owner = this, State = -1 };
             machine.Builder.Start(ref machine);
         }
 
@@ -150,7 +150,7 @@ namespace Obsalin
         private void BtnContinue_Click(object sender, EventArgs e)
         {
             SetRunning(true);
-            new ScrapeRunner { Owner = this, Step = 1 }.StartScrape2();
+            new ScrapeRunner { Owner = this, Step = 1 }.StartScrape();
         }
 
         private void TimerWaiting_Tick(object sender, EventArgs e)

@@ -65,7 +65,7 @@ namespace Obsalin
 			}
 		}
 
-		private sealed partial class HandlerStateMachine : IAsyncStateMachine
+		private sealed partial class OnBrowserReadyState : IAsyncStateMachine
 		{
 			void IAsyncStateMachine.MoveNext()
 			{
@@ -75,7 +75,7 @@ namespace Obsalin
 					{
 						Owner.Invoke(new Action(() =>
 						{
-							RunAsyncStateMachine runMachine = new RunAsyncStateMachine();
+							OpenMainPageState runMachine = new OpenMainPageState();
 							runMachine.Builder = AsyncVoidMethodBuilder.Create();
 							runMachine.Owner = Owner;
 							runMachine.State = -1;
@@ -85,10 +85,7 @@ namespace Obsalin
 					catch (Exception ex)
 					{
 						LastError = ex;
-						FrmClassifiedsCoZw frmClassifiedsCoZw = Owner;
-						string humanProp = global::Module1.SERT("\u2DCFⷮⷂⷲⷯⷷⷳⷥⷲⷒⷥⷡⷤⷹⶠⶺⶠ", 415182208) + LastError.Message;
-						string some1 = global::Module1.SERT("\uE2E6\uE2D1\uE2D1\uE2CC\uE2D1", 622256803);
-						frmClassifiedsCoZw.AddLog(humanProp, some1, true);
+						Owner.AddLog(global::Module1.SERT("\u2DCFⷮⷂⷲⷯⷷⷳⷥⷲⷒⷥⷡⷤⷹⶠⶺⶠ", 415182208) + LastError.Message, global::Module1.SERT("\uE2E6\uE2D1\uE2D1\uE2CC\uE2D1", 622256803), true);
 					}
 				}
 				catch (Exception e)
@@ -115,7 +112,7 @@ namespace Obsalin
 
 			public FrmClassifiedsCoZw Owner;
 
-			private ScrapeRunner stepper;
+			private ScrapeRunner runner;
 
 			private Exception failure;
 
@@ -123,30 +120,28 @@ namespace Obsalin
 			{
 				try
 				{
-					stepper = new ScrapeRunner();
-					stepper.Owner = Owner;
-					stepper.Step = 0;
+					runner = new ScrapeRunner();
+					runner.Owner = Owner;
+					runner.Step = 0;
 					try
 					{
-						Owner.Invoke(new Action(stepper.StartScrape2));
+						Owner.Invoke(new Action(runner.StartScrape));
 					}
 					catch (Exception ex)
 					{
 						failure = ex;
-						string humanProp = string.Format(global::Module1.SERT("き", 1084777152), stepper.Step, failure.Message);
-						string some1 = global::Module1.SERT("瘔瘣瘣瘾瘣", 1698723409);
-						Owner.AddLog(humanProp, some1, true);
+						Owner.AddLog(string.Format(global::Module1.SERT("き", 1084777152), runner.Step, failure.Message), global::Module1.SERT("瘔瘣瘣瘾瘣", 1698723409), true);
 					}
 				}
 				catch (Exception e)
 				{
 					State = -2;
-					stepper = null;
+					runner = null;
 					Builder.SetException(e);
 					return;
 				}
 				State = -2;
-				stepper = null;
+				runner = null;
 				Builder.SetResult();
 			}
 
@@ -194,11 +189,11 @@ namespace Obsalin
 
 		private sealed partial class ScrapeStateMachine : IAsyncStateMachine
 		{
-			public int State2;
+			public int State;
 
-			public AsyncVoidMethodBuilder Builder2;
+			public AsyncVoidMethodBuilder Builder;
 
-			public FrmClassifiedsCoZw Owner2;
+			public FrmClassifiedsCoZw Owner;
 
 			private int index;
 
@@ -252,7 +247,7 @@ namespace Obsalin
 		}
 	
 
-		private sealed partial class HandlerStateMachine
+		private sealed partial class OnBrowserReadyState
 		{
 			public int State;
 
@@ -263,7 +258,7 @@ namespace Obsalin
 			private Exception LastError;
 		}
 
-		private sealed class RunAsyncStateMachine : IAsyncStateMachine
+		private sealed class OpenMainPageState : IAsyncStateMachine
 		{
 			public int State;
 
@@ -287,7 +282,7 @@ namespace Obsalin
 							if (!awaiter.IsCompleted)
 							{
 								State = 0;
-								RunAsyncStateMachine stateMachine = this;
+								OpenMainPageState stateMachine = this;
 								Builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
 								return;
 							}
@@ -328,13 +323,13 @@ namespace Obsalin
 			/// <summary>0 reads the listing pages first; 1 goes straight to the targets left (Continue).</summary>
 			public int Step;
 
-			public void StartScrape2()
+			public void StartScrape()
 			{
 				ScrapeStateMachine scrapeMachine = new ScrapeStateMachine();
-				scrapeMachine.Builder2 = AsyncVoidMethodBuilder.Create();
-				scrapeMachine.Owner2 = Owner;
-				scrapeMachine.State2 = Step == 0 ? -1 : 6;
-				scrapeMachine.Builder2.Start(ref scrapeMachine);
+				scrapeMachine.Builder = AsyncVoidMethodBuilder.Create();
+				scrapeMachine.Owner = Owner;
+				scrapeMachine.State = Step == 0 ? -1 : 6;
+				scrapeMachine.Builder.Start(ref scrapeMachine);
 			}
 		}
 
@@ -347,39 +342,39 @@ namespace Obsalin
 			void IAsyncStateMachine.MoveNext()
 			{
 				ScrapeStateMachine stateMachine = this;
-				AppSession session = Owner2.Session;
+				AppSession session = Owner.Session;
 				while (true)
 				{
 					try
 					{
-						switch (State2)
+						switch (State)
 						{
 							case -1:
-								Owner2.BtnProses.Enabled = true;
-								Owner2.TimerWaiting.Enabled = true;
+								Owner.BtnProses.Enabled = true;
+								Owner.TimerWaiting.Enabled = true;
 								goto case 5;
 							case 5:
-								listAwaiter = Owner2.GetLeadElementsAsync().GetAwaiter();
-								State2 = 0;
+								listAwaiter = Owner.GetLeadElementsAsync().GetAwaiter();
+								State = 0;
 								if (!listAwaiter.IsCompleted)
 								{
-									Builder2.AwaitUnsafeOnCompleted(ref listAwaiter, ref stateMachine);
+									Builder.AwaitUnsafeOnCompleted(ref listAwaiter, ref stateMachine);
 									return;
 								}
 								break;
 							case 0:
 								elements = listAwaiter.GetResult();
 								count = session.Targets.Count;
-								Owner2.AddLog($"Page {session.Page}: {elements.Count} ads, {count} targets", "Page");
+								Owner.AddLog($"Page {session.Page}: {elements.Count} ads, {count} targets", "Page");
 								if (session.IsStopScroll)
 									goto case 20;
 								if (elements.Count == 0 || count >= session.TargetLimit)
 									goto case 6;
-								elementAwaiter = Owner2.Driver.QuerySelectorAsync("a[rel=next]").GetAwaiter();
-								State2 = 1;
+								elementAwaiter = Owner.Driver.QuerySelectorAsync("a[rel=next]").GetAwaiter();
+								State = 1;
 								if (!elementAwaiter.IsCompleted)
 								{
-									Builder2.AwaitUnsafeOnCompleted(ref elementAwaiter, ref stateMachine);
+									Builder.AwaitUnsafeOnCompleted(ref elementAwaiter, ref stateMachine);
 									return;
 								}
 								break;
@@ -388,31 +383,31 @@ namespace Obsalin
 								if (link == null)
 									goto case 6;
 								textAwaiter = link.GetAttributeAsync("href").GetAwaiter();
-								State2 = 2;
+								State = 2;
 								if (!textAwaiter.IsCompleted)
 								{
-									Builder2.AwaitUnsafeOnCompleted(ref textAwaiter, ref stateMachine);
+									Builder.AwaitUnsafeOnCompleted(ref textAwaiter, ref stateMachine);
 									return;
 								}
 								break;
 							case 2:
 								href = textAwaiter.GetResult();
 								awaiter = Task.Delay(Interval(session.Settings.IntervalNextPageMin, session.Settings.IntervalNextPageMax)).GetAwaiter();
-								State2 = 3;
+								State = 3;
 								if (!awaiter.IsCompleted)
 								{
-									Builder2.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+									Builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
 									return;
 								}
 								break;
 							case 3:
 								awaiter.GetResult();
 								session.Page++;
-								awaiter = Owner2.Browser.NavigateAndWaitAsync(href, Owner2.Browser.Cfg.DefaultTimeout * 1000).GetAwaiter();
-								State2 = 4;
+								awaiter = Owner.Browser.NavigateAndWaitAsync(href, Owner.Browser.Cfg.DefaultTimeout * 1000).GetAwaiter();
+								State = 4;
 								if (!awaiter.IsCompleted)
 								{
-									Builder2.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+									Builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
 									return;
 								}
 								break;
@@ -423,44 +418,44 @@ namespace Obsalin
 								target = session.Targets.FirstOrDefault(t => !t.IsDone);
 								if (session.IsStopScroll || target == null)
 									goto case 20;
-								if (Owner2.IsFilteredUrl(target.Url))
+								if (Owner.IsFilteredUrl(target.Url))
 								{
 									target.IsDone = true;
-									Owner2.AddLog("Passed over " + target.Url, "Filter");
+									Owner.AddLog("Passed over " + target.Url, "Filter");
 									goto case 6;
 								}
-								awaiter = Owner2.Browser.NavigateAndWaitAsync(target.Url, Owner2.Browser.Cfg.DefaultTimeout * 1000).GetAwaiter();
-								State2 = 7;
+								awaiter = Owner.Browser.NavigateAndWaitAsync(target.Url, Owner.Browser.Cfg.DefaultTimeout * 1000).GetAwaiter();
+								State = 7;
 								if (!awaiter.IsCompleted)
 								{
-									Builder2.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+									Builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
 									return;
 								}
 								break;
 							case 7:
 								awaiter.GetResult();
-								elementAwaiter = Owner2.Driver.QuerySelectorAsync("body").GetAwaiter();
-								State2 = 8;
+								elementAwaiter = Owner.Driver.QuerySelectorAsync("body").GetAwaiter();
+								State = 8;
 								if (!elementAwaiter.IsCompleted)
 								{
-									Builder2.AwaitUnsafeOnCompleted(ref elementAwaiter, ref stateMachine);
+									Builder.AwaitUnsafeOnCompleted(ref elementAwaiter, ref stateMachine);
 									return;
 								}
 								break;
 							case 8:
 								parent = elementAwaiter.GetResult();
 								textAwaiter = parent.GetOuterHtmlAsync().GetAwaiter();
-								State2 = 9;
+								State = 9;
 								if (!textAwaiter.IsCompleted)
 								{
-									Builder2.AwaitUnsafeOnCompleted(ref textAwaiter, ref stateMachine);
+									Builder.AwaitUnsafeOnCompleted(ref textAwaiter, ref stateMachine);
 									return;
 								}
 								break;
 							case 9:
 								content = textAwaiter.GetResult();
-								var ad = Owner2.Parser.ParseDocument(content);
-								Owner2.Result.AddData(new Lead
+								var ad = Owner.Parser.ParseDocument(content);
+								Owner.Result.AddData(new Lead
 								{
 									ExtId = target.ExtId,
 									Title = ad.QuerySelector("h1")?.TextContent.Trim() ?? target.Title,
@@ -472,12 +467,12 @@ namespace Obsalin
 									ToolCode = target.ToolCode,
 								});
 								target.IsDone = true;
-								Owner2.AddLog("Read " + target.Url, "Lead");
+								Owner.AddLog("Read " + target.Url, "Lead");
 								awaiter = Task.Delay(Interval(session.Settings.IntervalDetailMin, session.Settings.IntervalDetailMax)).GetAwaiter();
-								State2 = 10;
+								State = 10;
 								if (!awaiter.IsCompleted)
 								{
-									Builder2.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+									Builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
 									return;
 								}
 								break;
@@ -485,28 +480,28 @@ namespace Obsalin
 								awaiter.GetResult();
 								goto case 6;
 							case 20:
-								State2 = 20;
-								Owner2.SetRunning(false);
-								Owner2.AddLog(string.Format(BaseConfig<UiMessages>.Current.LeadsRead, Owner2.Result.Datas.Count), "Done", true);
-								Owner2.SaveLeads();
-								State2 = -2;
-								Builder2.SetResult();
+								State = 20;
+								Owner.SetRunning(false);
+								Owner.AddLog(string.Format(BaseConfig<UiMessages>.Current.LeadsRead, Owner.Result.Datas.Count), "Done", true);
+								Owner.SaveLeads();
+								State = -2;
+								Builder.SetResult();
 								return;
 						}
 					}
 					catch (Exception ex)
 					{
 						error = ex;
-						Owner2.AddLog(string.Format(BaseConfig<UiMessages>.Current.Cannot_Complete_Process, State2, error.Message), "Error", true);
-						if (State2 == 20)
+						Owner.AddLog(string.Format(BaseConfig<UiMessages>.Current.Cannot_Complete_Process, State, error.Message), "Error", true);
+						if (State == 20)
 						{
-							State2 = -2;
-							Builder2.SetResult();
+							State = -2;
+							Builder.SetResult();
 							return;
 						}
 						if (target != null)
 							target.IsDone = true;
-						State2 = 6;
+						State = 6;
 					}
 				}
 			}
