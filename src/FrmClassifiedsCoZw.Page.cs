@@ -49,7 +49,7 @@ namespace Obsalin
             Browser.BrowserReady += OnBrowserReady;
             Browser.DriverInitiated += OnDriverInitiated;
             startText = BtnProses.Text;
-            ScrollToTheEnd();
+            InitPage();
         }
 
         public AppSession Session { get; }

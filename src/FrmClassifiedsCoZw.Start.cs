@@ -7,7 +7,7 @@ namespace Obsalin
 {
 	public partial class FrmClassifiedsCoZw : FrmWithCallBack
 	{
-		async void ScrollToTheEnd()
+		async void InitPage()
 		{
 			int stepIndex = 0;
 			try
@@ -16,14 +16,14 @@ namespace Obsalin
 				await SetDataList(false);
 
 				stepIndex = 2;
-				int totalCount = 10_000;
-				int Pages = 0;
-				while (Pages < totalCount / 100)
+				int timeoutMs = 10_000;
+				int waits = 0;
+				while (waits < timeoutMs / 100)
 				{
 					if (this.Browser != null)
 						break;
 					await Task.Delay(100);
-					Pages += 1;
+					waits += 1;
 				}
 
 				stepIndex = 3;
@@ -88,7 +88,7 @@ namespace Obsalin
 				BtnRefreshList.Enabled = false;
 				BtnOtherOptions.Enabled = false;
 				BtnActions.Enabled = false;
-				Progres.Visible = false; ;
+				Progres.Visible = false;
 				BtnExportToExcel.Visible = Result.Datas.Count > 0;
 				this.Session.Page = 1;
 				this.Session.ScrollKe = 1;

@@ -25,14 +25,14 @@ namespace Obsalin
 
         async Task<List<HtmlElement>> GetLeadElementsAsync()
         {
-            int callcount = 0;
+            int stepIndex = 0;
             List<HtmlElement> es = new List<HtmlElement>();
             try
             {
-                callcount = 1;
+                stepIndex = 1;
                 Session.LastProcess = "Get Element";
                 LstStr.Clear();
-                callcount = 2;
+                stepIndex = 2;
                 var elements = await WebView2Helper.WaitElementsSafe(Driver, @"ul.divide-y.divide-gray-100>li", 
                                                                     timeoutSeconds:Browser.Cfg.DefaultTimeout);
                 foreach (var element in elements)
@@ -45,7 +45,7 @@ namespace Obsalin
                     }
                 }
 
-                callcount = 3;
+                stepIndex = 3;
                 if (es.Count == 0)
                 {
                     AddLog(Sunny.UI.BaseConfig<UiMessages>.Current.NoResultStop,"");
@@ -53,33 +53,33 @@ namespace Obsalin
                 }
 
                 {
-                    callcount = 4;
+                    stepIndex = 4;
                     int idx = 0;
                     foreach (var element in es)
                     {
-                        callcount = 5;
+                        stepIndex = 5;
                         if (Session.Targets.Count >= Session.TargetLimit)
                         {
                             break;
                         }
-                        callcount = 6;
+                        stepIndex = 6;
                         var text = "";
                         var html = LstStr[idx];
                         var parser = Parser.ParseDocument(html);
                         idx++;
-                        callcount = 7;
+                        stepIndex = 7;
                         var items = parser.GetElementsByTagName("a");
                         if (items.Length > 0)
                         {
-                            callcount = 8;
+                            stepIndex = 8;
                             var href = items[0].GetAttribute("href");
-                            callcount = 9;
+                            stepIndex = 9;
                             var img = await element.QuerySelectorAsync("img");
                             if (img != null)
                             {
                                 text = await WebView2Helper.GetText(img, "");
                             }
-                            callcount = 10;
+                            stepIndex = 10;
                             if (!string.IsNullOrEmpty(text))
                             {
                                 var filter = new ExtIdFilter();
@@ -97,7 +97,7 @@ namespace Obsalin
             }
             catch (Exception ex)
             {
-                AddLog($"{callcount} Search Step Error :{ex.Message}");
+                AddLog($"{stepIndex} Search Step Error :{ex.Message}");
             }
             return es;
         }
