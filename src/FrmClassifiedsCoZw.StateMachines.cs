@@ -27,31 +27,9 @@ namespace Obsalin
 
 			private List<SaveRequest<Lead>> requests;
 
-			private RsApi<Lead> leadResult;
-
-			private List<Lead>.Enumerator leadEnumerator;
-
-			private Lead currentLead;
-
-			private List<Lead>.Enumerator pendingEnumerator;
-
-			private Lead pendingLead;
-
 			private SaveRequest<Lead> saveRequest;
 
 			private RsApi<Lead> saveResult;
-
-			private string text;
-
-			private List<Lead>.Enumerator retryEnumerator;
-
-			private Lead retryLead;
-
-			private object resultA;
-
-			private object resultB;
-
-			private object resultC;
 
 			private bool done;
 
@@ -171,8 +149,6 @@ namespace Obsalin
 
 			private Pluginsetting setting;
 
-			private RsApi<List<Pluginsetting>> settingsResult;
-
 			private RsApi<List<Pluginsetting>> settingsList;
 
 			private Exception error;
@@ -195,45 +171,17 @@ namespace Obsalin
 
 			public FrmClassifiedsCoZw Owner;
 
-			private int index;
-
 			private List<HtmlElement> elements;
 
 			private int count;
 
-			private int position;
-
-			private HtmlElement firstElement;
-
-			private HtmlElement secondElement;
-
-			private HtmlElement thirdElement;
-
-			private HtmlElement fourthElement;
-
-			private string name;
-
 			private string content;
-
-			private List<HtmlElement> children;
-
-			private HtmlElement child;
 
 			private HtmlElement parent;
 
-			private HtmlElement cell;
-
-			private HtmlElement row;
-
 			private HtmlElement link;
 
-			private string label;
-
 			private string href;
-
-			private int depth;
-
-			private int column;
 
 			private Exception error;
 
